@@ -1,0 +1,126 @@
+using UnityEngine;
+using System.Collections;
+
+public class DrillWeapon : MonoBehaviour {
+
+	private DrillParams param;
+	private GameObject _drillObj;
+	public int speed = 10;
+
+	/// <summary>
+	/// The drill model is parented to a holder that carries a kinematic rigidbody and a stiff
+	/// spring joint, and starts hidden and transparent.
+	/// </summary>
+	public static DrillWeapon CreateDrillWeapon(GameObject drillObj, Transform parent){
+		GameObject _temp = Instantiate(drillObj) as GameObject;
+		GameObject holder = new GameObject("Drill");
+		DrillWeapon _tempWeapon = holder.AddComponent<DrillWeapon>();
+		_tempWeapon.param = new DrillParams();
+		_tempWeapon.param.body = holder.AddComponent<Rigidbody>();
+		_tempWeapon.param.springJoint = holder.AddComponent<SpringJoint>();
+		_tempWeapon.param.body.isKinematic = true;
+		_tempWeapon.param.cont = holder;
+		_tempWeapon.param.drill =  _temp;
+		_tempWeapon.param.drillNose = _temp.transform.FindChild("DrillNose").transform;
+		_tempWeapon.param.drillMat = _temp.renderer.sharedMaterial;
+		_tempWeapon.param.parent = parent;
+		_temp.transform.parent = holder.transform;
+		_temp.name = "DrillObject";
+		_tempWeapon.param.drillMat.color = Color.clear;
+		_tempWeapon.param.drill.SetActive(false);
+		return _tempWeapon;
+	}
+
+	public bool UpdateDrillWeapon() {
+		if (Input.GetMouseButtonDown(0)) {
+			RaycastHit hit;
+			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100)) {
+				if (!hit.rigidbody) {
+					return false;
+				}
+
+				param.springJoint.transform.position = hit.point;
+				if (param.attachToCenterOfMass) {
+					Vector3 anchor = transform.TransformDirection(hit.rigidbody.centerOfMass) +
+						hit.rigidbody.transform.position;
+					anchor = param.springJoint.transform.InverseTransformPoint(anchor);
+					param.springJoint.anchor = anchor;
+
+				} else {
+					param.springJoint.anchor = Vector3.zero;
+				}
+				param.springJoint.spring = param.spring;
+				param.springJoint.damper = param.damper;
+				param.springJoint.maxDistance = param.distance;
+				param.springJoint.connectedBody = hit.rigidbody;
+				
+				StartCoroutine(dragObject(hit.distance));
+			}
+		}
+		return false;
+	}
+	
+	/// <summary>
+	/// Holding the button keeps the target draggable, fades the drill in, and spins and pushes the
+	/// joint holder to bore into the hit body.
+	/// </summary>
+	private IEnumerator dragObject(float distance) {
+		float oldDrag = param.springJoint.connectedBody.drag;
+		float oldAngularDrag = param.springJoint.connectedBody.angularDrag;
+		param.springJoint.connectedBody.drag = param.drag;
+		param.springJoint.connectedBody.angularDrag = param.angularDrag;
+		while (Input.GetMouseButton(0)) {
+			param.parent.GetComponent<Dummy>().makeDraggable();
+			if(param.drill.activeSelf == false){
+				param.drill.SetActive(true);
+				param.drillMat.color = Color.clear;
+			}
+			param.drillMat.color = Color.Lerp(param.drillMat.color, Color.grey, (Time.deltaTime*10));
+			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			Vector3 drillPos = ray.GetPoint(distance);
+			// The drill tip is kept at or above a height of 0.8.
+			if(drillPos.y < 0.8f){
+				drillPos = new Vector3(drillPos.x, 0.8f, drillPos.z);
+			}
+			param.springJoint.transform.position = drillPos;
+			// The holder moves down 30 units per second and rolls speed*300 degrees per second, so
+			// 3000 at the default speed of 10.
+			param.springJoint.transform.Translate(0, -(Time.deltaTime*30f), 0);
+			param.springJoint.transform.Rotate(0, 0,-(Time.deltaTime*(speed*300)));
+
+			param.drill.transform.eulerAngles = new Vector3(-90, -90, 0);
+			param.drill.transform.position = drillPos;
+			// The nose spins speed*100 degrees per second about its local x.
+			param.drillNose.localEulerAngles = new Vector3(param.drillNose.localEulerAngles.x-Time.deltaTime*(speed*100), 0, 0);
+			yield return 0;
+		}
+		// This loop never yields, so the fade and hide all happen within a single frame.
+		while(!Input.GetMouseButton(0) && param.drill.activeSelf == true){
+			param.drillMat.color = Color.Lerp(param.drillMat.color, Color.clear, (Time.deltaTime*10));
+			if(param.drillMat.color.a < 0.2f){
+				param.drill.SetActive(false);
+			}
+		}
+		if (param.springJoint.connectedBody) {
+			param.springJoint.connectedBody.drag = oldDrag;
+			param.springJoint.connectedBody.angularDrag = oldAngularDrag;
+			param.springJoint.connectedBody = null;
+		}
+	}
+
+	class DrillParams {
+		public float spring = 10000;
+		public float damper = 1;
+		public float drag = 0;
+		public float angularDrag = 0;
+		public float distance = 0.01f;
+		public bool attachToCenterOfMass = false;
+		public SpringJoint springJoint;
+		public Rigidbody body;
+		public GameObject cont;
+		public GameObject drill;
+		public Transform drillNose;
+		public Material drillMat;
+		public Transform parent;
+	}
+}

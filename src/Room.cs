@@ -1,0 +1,121 @@
+using UnityEngine;
+
+public class Room : MonoBehaviour {
+	public Transform[] walls;
+	[System.Serializable]
+	public class RoomProperties{
+		public WallProperties bottom;
+		public WallProperties top;
+		public WallProperties back;
+		public WallProperties left;
+		public WallProperties right;
+		public WallProperties front;
+		public WallProperties camera;
+		public Vector2 textureScale;
+		public RoomProperties(){
+			bottom = new WallProperties();
+			top = new WallProperties();
+			back = new WallProperties();
+			left = new WallProperties();
+			right = new WallProperties();
+			front = new WallProperties();
+			camera = new WallProperties();
+		}
+	}
+	[System.Serializable]
+	public class WallProperties{
+		public Vector3 position;
+		public Vector3 scale;
+	}
+	
+	void Start () {
+		UpdateRoomSize();
+	}
+
+	/// <summary>
+	/// Viewport corners are projected at the negated distance to size the room to the screen; walls
+	/// are scaled and placed from those world corners.
+	/// </summary>
+	public RoomProperties getRoomSize(float distance = 2.25f, Camera camera = null) {
+
+		distance = -distance;
+		if (!camera) {
+			camera = Camera.main;
+		}
+
+		// The bottom wall's position is never set and stays at the origin.
+		Vector3 viewSize = Vector3.zero, worldSize = Vector3.zero, viewSizeTop = Vector3.zero;
+
+		viewSize.Set(0, 0, distance); // lower left corner of screen
+		worldSize = camera.ViewportToWorldPoint(viewSize);
+
+		viewSize.Set(1, 1, distance); // upper right corner of screen
+		viewSizeTop = camera.ViewportToWorldPoint(viewSize);
+
+
+		RoomProperties _roomProperties = new RoomProperties();
+		_roomProperties.bottom.scale = new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		_roomProperties.top.scale =  new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		_roomProperties.back.scale =  new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		_roomProperties.front.scale  = new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		_roomProperties.left.scale  = new Vector3(worldSize.y, worldSize.y, 1);
+		_roomProperties.right.scale  = new Vector3(worldSize.y, worldSize.y, 1);
+
+		_roomProperties.top.position = new Vector3(0, worldSize.y, 0);
+		_roomProperties.back.position = new Vector3(0, worldSize.y / 2.0f, worldSize.y / 2.0f);
+		_roomProperties.front.position = new Vector3(0, worldSize.y / 2.0f, -worldSize.y / 2.0f);
+		_roomProperties.left.position = new Vector3(-worldSize.x, worldSize.y / 2.0f, 0);
+		_roomProperties.right.position = new Vector3(worldSize.x, worldSize.y / 2.0f, 0);
+		// The camera is shifted vertically by half the corner height difference and pulled back by
+		// half the room depth.
+		_roomProperties.camera.position =  new Vector3(0, (worldSize.y - viewSizeTop.y)/2, distance - worldSize.y / 2.0f);
+		// Tiling is the front wall size divided by the negated distance, so with the 2.25 default
+		// each axis is size / -2.25.
+		_roomProperties.textureScale =  new Vector2(_roomProperties.front.scale.x / distance, _roomProperties.front.scale.y / distance);
+
+		return _roomProperties;
+	}
+	
+	private void UpdateRoomSize () {
+
+		RoomProperties _temp = getRoomSize();
+
+		//scale
+		walls[0].localScale = _temp.bottom.scale;
+		walls[1].localScale = _temp.top.scale;
+		walls[2].localScale = _temp.left.scale;
+		walls[3].localScale = _temp.right.scale;
+		walls[4].localScale = _temp.back.scale;
+		walls[5].localScale = _temp.front.scale;
+		
+		//position
+		walls[0].localPosition = _temp.bottom.position;
+		walls[1].localPosition = _temp.top.position;
+		walls[2].localPosition = _temp.left.position;
+		walls[3].localPosition = _temp.right.position;
+		walls[4].localPosition = _temp.back.position;
+		walls[5].localPosition = _temp.front.position;
+		
+		//camera pos (top-bottom)
+		Camera.main.transform.localPosition = _temp.camera.position;
+	}
+	
+	public void setTexture(Texture2D texture, bool stretch){
+
+		RoomProperties roomSize = getRoomSize();
+		// Only walls[0]'s shared material is changed, which affects every renderer sharing that
+		// material.
+		walls[0].renderer.sharedMaterial.mainTexture = texture;
+		updateTextures(roomSize.textureScale, stretch);		
+	}
+
+	public void updateTextures(Vector2 scale, bool stretch = false){
+		if(stretch == true){
+			// Stretch shows the texture once across the wall; otherwise it tiles by the
+			// room-derived scale.
+			walls[0].renderer.sharedMaterial.SetTextureScale("_MainTex", new Vector2(1, 1));
+		}else{
+			walls[0].renderer.sharedMaterial.SetTextureScale("_MainTex", scale);
+		}
+	}
+}
