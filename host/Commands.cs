@@ -92,6 +92,8 @@ public static class Commands
 				s += " line " + ((LineRenderer)c).positions[0] + "-" + ((LineRenderer)c).positions[1];
 			if (c is Rigidbody)
 				s += " body " + (((Rigidbody)c).isKinematic ? "kinematic" : "loose") + " velocity " + ((Rigidbody)c).velocity + " drag " + ((Rigidbody)c).drag;
+			if (c is SpringJoint)
+				s += " joint " + (((SpringJoint)c).connectedBody ? path(((SpringJoint)c).connectedBody.transform) : "none");
 			if (c is Collider && !((Collider)c).enabled)
 				s += " collider off";
 			if (c is TextMesh)

@@ -94,12 +94,12 @@ public class DrillWeapon : MonoBehaviour {
 			param.drillNose.localEulerAngles = new Vector3(param.drillNose.localEulerAngles.x-Time.deltaTime*(speed*100), 0, 0);
 			yield return 0;
 		}
-		// This loop never yields, so the fade and hide all happen within a single frame.
 		while(!Input.GetMouseButton(0) && param.drill.activeSelf == true){
 			param.drillMat.color = Color.Lerp(param.drillMat.color, Color.clear, (Time.deltaTime*10));
 			if(param.drillMat.color.a < 0.2f){
 				param.drill.SetActive(false);
 			}
+			yield return 0;
 		}
 		if (param.springJoint.connectedBody) {
 			param.springJoint.connectedBody.drag = oldDrag;

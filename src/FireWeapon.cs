@@ -23,6 +23,7 @@ public class FireWeapon : MonoBehaviour {
 		GameObject temp = Instantiate(fireObj, position, Quaternion.Euler(-90, 0, 0)) as GameObject;
 		temp.transform.parent = transform;
 		FireWeapon tempFire = temp.AddComponent<FireWeapon>();
+		tempFire._parent = transform;
 		// Each fire destroys itself after 8 seconds; clearFires drops the destroyed entries.
 		Destroy(temp, 8);
 		return tempFire;

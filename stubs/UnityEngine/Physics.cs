@@ -1,6 +1,8 @@
 // Stand-in for Unity's physics and camera, kept plain: colliders are boxes, raycasts find the
-// nearest box a ray enters, spring joints place their connected body, overlapping boxes send
-// OnTriggerEnter or OnCollisionEnter once per entry. No gravity; nothing moves by velocity.
+// nearest box a ray enters, spring joints pull their connected body to them (a spring of 100 or
+// more all the way in one step, a weaker one that share of the way, so it lags as a real one
+// does), overlapping boxes send OnTriggerEnter or OnCollisionEnter once per entry. No gravity;
+// nothing moves by velocity.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -178,7 +180,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Runs after Update: joints place their loose connected bodies, then new overlaps of two
+		/// Runs after Update: joints pull their loose connected bodies, then new overlaps of two
 		/// boxes, one of them with a Rigidbody, are reported to both objects.
 		/// </summary>
 		internal static void step()
@@ -189,7 +191,10 @@ namespace UnityEngine
 					{
 						SpringJoint joint = c as SpringJoint;
 						if (joint != null && joint.connectedBody && !joint.connectedBody.isKinematic)
-							joint.connectedBody.transform.position = joint.transform.position;
+						{
+							Transform body = joint.connectedBody.transform;
+							body.position = Vector3.Lerp(body.position, joint.transform.position, joint.spring / 100);
+						}
 					}
 
 			List<Collider> all = colliders();
