@@ -97,7 +97,7 @@ public class GUISizer
 		}
 		if (pivot == Pivot.TOP_RIGHT)
 		{
-			rect = new Rect((rect.x - rect.width * scale) / scale, rect.y, rect.width / scale, rect.height / scale);
+			rect = new Rect((rect.x - rect.width * scale) / scale, rect.y, rect.width, rect.height / scale);
 		}
 
 		if (pivot == Pivot.MIDDLE_LEFT)
