@@ -40,7 +40,6 @@ namespace UnityEngine
 			get { float m = magnitude; return m > 1e-6f ? this / m : zero; }
 		}
 
-		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
