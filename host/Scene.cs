@@ -77,7 +77,10 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The trigger spans the room's depth, so a limb dragged over the coin on screen reaches it.
+	/// The trigger spans the room's depth and is wide enough that an arm held over the coin's screen
+	/// point touches it wherever the coin appears (the head, in all but the low back corners): a held
+	/// limb keeps its grab distance from the camera and no other part of the body swings after it, so
+	/// towards the room's low back corners it passes in front of and beside a smaller trigger.
 	/// </summary>
 	private static void buildCoin()
 	{
@@ -86,7 +89,7 @@ public static class Scene
 		coin.labelColors = new[] { Color.white, new Color(1, 0.9f, 0.2f), new Color(1, 0.5f, 0.1f), new Color(1, 0.2f, 0.2f) };
 		Collider trigger = with<Collider>(obj);
 		trigger.isTrigger = true;
-		trigger.size = new Vector3(0.3f, 0.3f, 1.3f);
+		trigger.size = new Vector3(0.5f, 0.5f, 1.7f);
 		GameObject coinObj = child("CoinObj", obj.transform, Vector3.zero);
 		with<Renderer>(coinObj, material("coin"));
 		with<ParticleSystem>(coinObj).startLifetime = 1;

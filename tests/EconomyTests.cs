@@ -97,6 +97,16 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void CoinAppearingOnTheStandingDummyIsCollectedOnceForTen()
+	{
+		Play play = started(seed: 5);
+		Assert.Contains("collider off", play.Scene("Coin"));
+		Assert.Contains("COMBO X 2", play.Scene("Coin/LabelTimer"));
+		Assert.Contains("\"coins collected: 10\"", play.Screen());
+		Assert.Contains("int coins=10\nint totalScoins=10", File.ReadAllText(play.prefs));
+	}
+
+	[Fact]
 	public void BallTouchingTheCoinDoesNotCollectIt()
 	{
 		Play play = started("string shopItems=weapons=1-1,2-1,3-1,4-1,5-0,6-0,7-0,8-1|wallpapers=1-1,2-0,3-0|outfits=1-1,2-0,3-0,4-0\n");

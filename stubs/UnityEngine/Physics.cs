@@ -181,7 +181,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Runs after Update: joints pull their loose connected bodies, then new overlaps of two
-		/// boxes, one of them with a Rigidbody, are reported to both objects.
+		/// boxes, one of them with a Rigidbody, are reported to both objects, while both are
+		/// still enabled.
 		/// </summary>
 		internal static void step()
 		{
@@ -204,7 +205,7 @@ namespace UnityEngine
 				{
 					Collider a = all[i], b = all[j];
 					Vector3 normal, point;
-					if ((!a.attachedRigidbody && !b.attachedRigidbody) || !overlap(a, b, out normal, out point))
+					if (!live(a) || !live(b) || (!a.attachedRigidbody && !b.attachedRigidbody) || !overlap(a, b, out normal, out point))
 						continue;
 					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
 					now.Add(pair);
@@ -223,6 +224,14 @@ namespace UnityEngine
 				}
 			touching.Clear();
 			touching.UnionWith(now);
+		}
+
+		/// <summary>
+		/// A collider that an earlier message of the same step disabled or destroyed sends nothing.
+		/// </summary>
+		private static bool live(Collider c)
+		{
+			return c && c.enabled && c.gameObject.activeInHierarchy;
 		}
 
 		private static Collision contact(Collider other, Vector3 point, Vector3 normal)
