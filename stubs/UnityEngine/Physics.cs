@@ -158,10 +158,9 @@ namespace UnityEngine
 		{
 			List<Collider> all = new List<Collider>();
 			foreach (GameObject go in Engine.scene)
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider && ((Collider)c).enabled)
-							all.Add((Collider)c);
+				foreach (Component c in go.components)
+					if (c is Collider && live((Collider)c))
+						all.Add((Collider)c);
 			return all;
 		}
 
@@ -227,7 +226,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A collider that an earlier message of the same step disabled or destroyed sends nothing.
+		/// An enabled collider on an active object; in a step, one that an earlier message disabled
+		/// or destroyed sends nothing.
 		/// </summary>
 		private static bool live(Collider c)
 		{
