@@ -40,13 +40,13 @@ public class Ball : MonoBehaviour {
 
 		//Update
 		public bool updateBalls(){
-				// A click spawns a ball where the ray hits; a miss leaves hit.point at zero, so
-				// the ball appears at the origin.
+				// A click spawns a ball where the ray hits; a miss spawns none.
 				if(Input.GetMouseButtonDown(0) && _balls.Count <= 20){
 						RaycastHit hit = new RaycastHit();
 						Ray touchedArea = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x,Input.mousePosition.y,0));
-						Physics.Raycast(touchedArea, out hit,1000);
-						CreateBall(hit.point);
+						if(Physics.Raycast(touchedArea, out hit,1000)){
+								CreateBall(hit.point);
+						}
 				}
 
 			// Always false, so throwing balls never triggers makeDraggable in Game.

@@ -22,7 +22,7 @@ public class DrillWeapon : MonoBehaviour {
 		_tempWeapon.param.cont = holder;
 		_tempWeapon.param.drill =  _temp;
 		_tempWeapon.param.drillNose = _temp.transform.FindChild("DrillNose").transform;
-		_tempWeapon.param.drillMat = _temp.renderer.sharedMaterial;
+		_tempWeapon.param.drillMat = _temp.renderer.material;
 		_tempWeapon.param.parent = parent;
 		_temp.transform.parent = holder.transform;
 		_temp.name = "DrillObject";
@@ -91,7 +91,7 @@ public class DrillWeapon : MonoBehaviour {
 			param.drill.transform.eulerAngles = new Vector3(-90, -90, 0);
 			param.drill.transform.position = drillPos;
 			// The nose spins speed*100 degrees per second about its local x.
-			param.drillNose.localEulerAngles = new Vector3(param.drillNose.localEulerAngles.x-Time.deltaTime*(speed*100), 0, 0);
+			param.drillNose.Rotate(-Time.deltaTime*(speed*100), 0, 0);
 			yield return 0;
 		}
 		while(!Input.GetMouseButton(0) && param.drill.activeSelf == true){

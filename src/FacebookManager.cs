@@ -173,9 +173,10 @@ public class FacebookManager : MonoBehaviour
 						// are the status strings returned by the API.
 						_permissions[dt["permission"].ToString()] = dt["status"].ToString();
 					}
-
-					messageListener("PermissionsLoaded");
 				}
+
+				// Fires even on error, as the getters do, so the users still load and loading ends.
+				messageListener("PermissionsLoaded");
 			});
 		}
 	}
@@ -272,10 +273,9 @@ public class FacebookManager : MonoBehaviour
 				}
 			}	
 
-			// Reports the same event name as getInvitableFriends.
-			messageListener("InvitableFriendsLoaded");
+			messageListener("TagableFriendsLoaded");
 			if (callback != null)
-				callback("InvitableFriendsLoaded");
+				callback("TagableFriendsLoaded");
 		});	
 	}
 
@@ -349,13 +349,17 @@ public class FacebookManager : MonoBehaviour
 		
 		yield return loader;
 		
-		// A failed download stops the chain, so allImagesLoaded stays false and later images are
-		// not loaded.
 		if (loader.isDone && string.IsNullOrEmpty(loader.error)) 
 		{
 			_users[id].loadTexture(loader.texture);
 			loadImages();
 			messageListener("ImageLoaded"); 
+		}
+		else
+		{
+			// A failed download leaves that user without an image, and the rest still load.
+			_users[id].loadTexture(null);
+			loadImages();
 		}
 	}
 	
@@ -412,8 +416,9 @@ public class FacebookManager : MonoBehaviour
 	private void tagImage(string photoID, string userID, Vector2 pos)
 	{
 		Dictionary<string, string> vars = new Dictionary<string, string>();
-		// Coordinates are inserted with the default float formatting, for example x:50,y:25.5.
-		vars["tags"] = "[{tag_text:\"\",tag_uid:\"" + userID + "\",x:"+ pos.x +",y:"+ pos.y +"}]";
+		// Coordinates are written with a decimal point whatever the device's locale, for example
+		// x:50,y:25.5.
+		vars["tags"] = "[{tag_text:\"\",tag_uid:\"" + userID + "\",x:"+ pos.x.ToString(System.Globalization.CultureInfo.InvariantCulture) +",y:"+ pos.y.ToString(System.Globalization.CultureInfo.InvariantCulture) +"}]";
 		
 		FB.API("/" + photoID + "/tags", Facebook.HttpMethod.POST, delegate(FBResult result)
 		{

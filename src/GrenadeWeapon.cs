@@ -48,9 +48,10 @@ public class GrenadeWeapon : MonoBehaviour
 
 			//get the touch on screen
 			Ray nRay = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
-			Physics.Raycast(nRay, out _hit, 1000);
-
-			createGrenade(_grenadeObj, _obj, _hit.point);
+			if (Physics.Raycast(nRay, out _hit, 1000))
+			{
+				createGrenade(_grenadeObj, _obj, _hit.point);
+			}
 		}
 		// Always returns false, unlike updatePunchWeapon, which returns true on a hit.
 		return false;

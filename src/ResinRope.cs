@@ -95,12 +95,10 @@ public class ResinRope : MonoBehaviour {
 		if(ropes.Count == 0){
 			return;
 		}
-		foreach(ResinRope rope in ropes){
+		foreach(ResinRope rope in ropes.ToArray()){
 			if(rope != null){
 				rope.updateRope();
 			}else{
-				// Removing from the list inside its own foreach makes the enumerator throw on the
-				// next step.
 				ropes.Remove(rope);
 			}
 		}
@@ -129,8 +127,9 @@ public class ResinRope : MonoBehaviour {
 		}
 		if(Input.GetMouseButton(0)){
 			if(tempRope){
-				Physics.Raycast(ray, out hit, 1000);
-				tempRope.pivotB.transform.position = hit.point;
+				if(Physics.Raycast(ray, out hit, 1000)){
+					tempRope.pivotB.transform.position = hit.point;
+				}
 			}
 		}
 		if(Input.GetMouseButtonUp(0)){

@@ -59,8 +59,8 @@ public class SaveLoad : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Format is name=id-bought,id-bought|name=...; each Substring drops the trailing separator and
-	/// throws if a group or the whole list is empty.
+	/// Format is name=id-bought,id-bought|name=...; a group with no items is saved as name=, and the
+	/// last Substring throws if the whole list is empty.
 	/// </summary>
 	public static ShopItemsDB[] saveShopItems(ShopItemsDB[] items){
 		string str = string.Empty;
@@ -73,7 +73,7 @@ public class SaveLoad : MonoBehaviour {
 				}
 				str += si.id+"-"+_temp+",";
 			}
-			str = str.Substring(0, str.Length - 1);
+			str = str.TrimEnd(',');
 			str += "|";
 		}
 		str = str.Substring(0, str.Length - 1);
@@ -95,7 +95,7 @@ public class SaveLoad : MonoBehaviour {
 				string name = str.Split('=')[0];
 				// Entries whose name matches no category are skipped; ids missing from the saved
 				// string keep their current bought value.
-				string[] dataItems = str.Split('=')[1].Split(',');
+				string[] dataItems = str.Split('=')[1].Split(new char[]{','}, System.StringSplitOptions.RemoveEmptyEntries);
 				foreach(ShopItemsDB dbItems in items){
 					if(dbItems.name == name){
 						foreach(string str2 in dataItems){

@@ -126,4 +126,28 @@ public class FacebookTests
 		play.Do("click 180 320\nframes 1");
 		Assert.Contains("renderer off", play.Scene("FriendPhoto/avatar/Picture"));
 	}
+
+	[Fact]
+	public void FriendWhosePictureFailsToLoadIsLeftOutAndTheOthersFillTheList()
+	{
+		string dir = Directory.CreateTempSubdirectory().FullName;
+		string graph = Path.Combine(AppContext.BaseDirectory, "stubs", "Facebook");
+		foreach (string png in Directory.GetFiles(graph, "*.png"))
+			File.Copy(png, Path.Combine(dir, Path.GetFileName(png)));
+		File.WriteAllText(Path.Combine(dir, "graph.json"), File.ReadAllText(Path.Combine(graph, "graph.json")).Replace("sam.png", "missing.png"));
+		Environment.SetEnvironmentVariable("FB_GRAPH", Path.Combine(dir, "graph.json"));
+		try
+		{
+			Play play = loggedIn();
+			play.Click("Start Teasing!", 5);
+			play.Click("Button [icon_friend_photo]", 2);
+			string screen = play.Screen();
+			ordered(screen, "Label \"Jo Park\" 210 157", "\"Lee Chan\"", "\"Ria Stone\"", "\"Tess Harlan\"", "tess.png]");
+			Assert.DoesNotContain("Sam Rivers", screen);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("FB_GRAPH", null);
+		}
+	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -100,6 +101,8 @@ public class ToolTests
 	public void GrenadeExplodesAfterThreeSecondsAndIsRemovedAfterItsParticles()
 	{
 		Play play = with("[icon_grenade]");
+		play.Do("click 700 200\nframes 1");
+		Assert.Null(play.Scene("Grenade(Clone)"));
 		play.Do(Play.Point("click", play.At(Spine1)));
 		Assert.Contains("renderer on particles off", play.Scene("Grenade(Clone)"));
 		play.Do("frames 180");
@@ -114,7 +117,17 @@ public class ToolTests
 	public void DrillShowsWhileHeldFadesOutOverFramesAndLetsGo()
 	{
 		Play play = with("[icon_drill]");
-		play.Do(Play.Point("press", play.At(ArmR)) + "frames 10");
+		play.Do(Play.Point("press", play.At(ArmR)));
+		// The nose turns 1000 degrees a second, past 270 too.
+		UnityEngine.Transform nose = UnityEngine.Engine.scene.First(go => go.name == "DrillNose").transform;
+		for (int i = 0; i < 10; i++)
+		{
+			UnityEngine.Quaternion a = nose.localRotation;
+			play.Do("frames 1");
+			UnityEngine.Quaternion b = nose.localRotation;
+			double dot = Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
+			Assert.Equal(1000.0 / 60, 2 * Math.Acos(Math.Min(dot, 1)) * 180 / Math.PI, 1);
+		}
 		Assert.Contains("renderer on color RGBA(0.43, 0.43, 0.43, 0.87)", play.Scene("Drill/DrillObject"));
 		Assert.Contains("joint " + ArmR, play.Scene("Drill"));
 		Assert.Contains("body loose", play.Scene(ArmR));
@@ -130,6 +143,8 @@ public class ToolTests
 	public void BallsSpawnAtTheHitBounceOffTheDummyUpToTwentyOne()
 	{
 		Play play = with("[icon_ball]");
+		play.Do("click 700 200");
+		Assert.Null(play.Scene("Ball"));
 		play.Do(Play.Point("click", play.At(Spine1)));
 		Assert.Contains("at 512,528", play.Scene("Ball"));
 		Assert.Contains("12.00", play.Scene("Ball"));

@@ -940,7 +940,9 @@ public class UI : MonoBehaviour
 				prop.touch2 = Input.touches[0];						
 				if (prop.touch2.phase == TouchPhase.Moved)
 				{
-	            	prop.scrollSize2.x += prop.touch2.deltaPosition.x;	            
+	            	// Touch x and the scroll offset both grow rightward, so subtracting the delta
+	            	// moves the content along with the finger.
+	            	prop.scrollSize2.x -= prop.touch2.deltaPosition.x;	            
 	        	}
 			}
 		}

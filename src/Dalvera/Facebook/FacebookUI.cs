@@ -304,9 +304,8 @@ namespace Dalvera.Facebook
 				showMax = limit;
 			}
 
-			// With images only, showMax counts users that have images but still indexes users from
-			// the start, so a user without an image leaves a blank row and later ones may be cut
-			// off.
+			// With images only, showMax counts users that have images; users without one are passed
+			// over, and row counts the rows drawn.
 			if (showWithImages)
 			{
 				showMax = usersWithImages;
@@ -318,7 +317,8 @@ namespace Dalvera.Facebook
 
 			_scroll = GUI.BeginScrollView(rect, _scroll, new Rect(0, 0, rect.width - 50, showMax * 105));
 			
-			for(int i = 0; i < showMax; i++)
+			int row = 0;
+			for(int i = 0; i < users.Length && row < showMax; i++)
 			{
 				if (users[i] != null)
 				{
@@ -326,13 +326,14 @@ namespace Dalvera.Facebook
 					{
 						if (viewType == ViewType.userview)
 						{
-							UIUser(users[i], new Vector2(0, i * 105), -1, selectMultiple, click);
+							UIUser(users[i], new Vector2(0, row * 105), -1, selectMultiple, click);
 						}
 						
 						if (viewType == ViewType.leaderboard)
 						{
-							UIUser(users[i], new Vector2(0, i * 105), i + 1, selectMultiple, click);
+							UIUser(users[i], new Vector2(0, row * 105), i + 1, selectMultiple, click);
 						}
+						row++;
 					}
 
 					if (!showWithImages)
@@ -346,6 +347,7 @@ namespace Dalvera.Facebook
 						{
 							UIUser(users[i], new Vector2(0, i * 105), i + 1, selectMultiple, click);
 						}
+						row++;
 					}
 
 				}
