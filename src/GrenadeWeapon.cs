@@ -34,7 +34,7 @@ public class GrenadeWeapon : MonoBehaviour
 		grenade.rigidbody.AddForce(position.x, position.y, Random.Range(_distance, 700));
 		// The countdown is started on the new grenade, so each throw runs its own timer and
 		// destroys only itself.
-		gw.startCountDown(obj.transform);
+		gw.startCountDown(obj);
 
 		return gw;
 	}
@@ -43,14 +43,13 @@ public class GrenadeWeapon : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0))
 		{
-			RaycastHit _hit;
-			_hit = new RaycastHit();
+			RaycastHit hit;
 
 			//get the touch on screen
-			Ray nRay = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
-			if (Physics.Raycast(nRay, out _hit, 1000))
+			Ray ray = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
+			if (Physics.Raycast(ray, out hit, 1000))
 			{
-				createGrenade(_grenadeObj, _obj, _hit.point);
+				createGrenade(_grenadeObj, _obj, hit.point);
 			}
 		}
 		// Always returns false, unlike updatePunchWeapon, which returns true on a hit.
@@ -70,21 +69,21 @@ public class GrenadeWeapon : MonoBehaviour
 	private IEnumerator countDown(Transform obj, float time)
 	{
 		yield return new WaitForSeconds(time);
-		makeEplosion(obj);
+		makeExplosion(obj);
 		yield return new WaitForSeconds(particleSystem.startLifetime);
 		Destroy(this.gameObject);
 	}
 
-	private void makeEplosion(Transform obj)
+	private void makeExplosion(Transform obj)
 	{
 		particleSystem.Play();
 		// Hides the mesh while the particles play; the object itself lives until the coroutine
 		// destroys it.
 		this.renderer.enabled = false;
-		Dummy dammy = obj.GetComponent<Dummy>();
-		if (dammy)
+		Dummy dummy = obj.GetComponent<Dummy>();
+		if (dummy)
 		{
-			dammy.makeDraggable();
+			dummy.makeDraggable();
 			foreach (Rigidbody limb in obj.GetComponentsInChildren<Rigidbody>())
 			{
 				limb.AddExplosionForce(1000,transform.position,10);

@@ -37,17 +37,15 @@ public class PunchWeapon : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0))
 		{
-			Ray nRay;
-			RaycastHit _hit;
-			_hit = new RaycastHit();
-			nRay = Camera.main.ScreenPointToRay (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 0));
-			Physics.Raycast (nRay, out _hit, 1000);
+			RaycastHit hit;
+			Ray ray = Camera.main.ScreenPointToRay (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 0));
+			Physics.Raycast (ray, out hit, 1000);
 			// A hit counts only on a child of _parent or on an object carrying Ball; a miss leaves
 			// collider null and returns null.
-			if (_hit.collider && (_hit.collider.transform.IsChildOf(_parent) || 
-			   _hit.collider.GetComponent<Ball>() != null))
+			if (hit.collider && (hit.collider.transform.IsChildOf(_parent) || 
+			   hit.collider.GetComponent<Ball>() != null))
 			{
-					return _hit.collider.transform.GetComponent<Rigidbody>();
+					return hit.collider.transform.GetComponent<Rigidbody>();
 			}
 		}
 		return null;
