@@ -12,23 +12,23 @@ public class DrillWeapon : MonoBehaviour {
 	/// spring joint, and starts hidden and transparent.
 	/// </summary>
 	public static DrillWeapon CreateDrillWeapon(GameObject drillObj, Transform parent){
-		GameObject _temp = Instantiate(drillObj) as GameObject;
+		GameObject drill = Instantiate(drillObj) as GameObject;
 		GameObject holder = new GameObject("Drill");
-		DrillWeapon _tempWeapon = holder.AddComponent<DrillWeapon>();
-		_tempWeapon.param = new DrillParams();
-		_tempWeapon.param.body = holder.AddComponent<Rigidbody>();
-		_tempWeapon.param.springJoint = holder.AddComponent<SpringJoint>();
-		_tempWeapon.param.body.isKinematic = true;
-		_tempWeapon.param.cont = holder;
-		_tempWeapon.param.drill =  _temp;
-		_tempWeapon.param.drillNose = _temp.transform.FindChild("DrillNose").transform;
-		_tempWeapon.param.drillMat = _temp.renderer.material;
-		_tempWeapon.param.parent = parent;
-		_temp.transform.parent = holder.transform;
-		_temp.name = "DrillObject";
-		_tempWeapon.param.drillMat.color = Color.clear;
-		_tempWeapon.param.drill.SetActive(false);
-		return _tempWeapon;
+		DrillWeapon weapon = holder.AddComponent<DrillWeapon>();
+		weapon.param = new DrillParams();
+		weapon.param.body = holder.AddComponent<Rigidbody>();
+		weapon.param.springJoint = holder.AddComponent<SpringJoint>();
+		weapon.param.body.isKinematic = true;
+		weapon.param.cont = holder;
+		weapon.param.drill =  drill;
+		weapon.param.drillNose = drill.transform.FindChild("DrillNose").transform;
+		weapon.param.drillMat = drill.renderer.material;
+		weapon.param.parent = parent;
+		drill.transform.parent = holder.transform;
+		drill.name = "DrillObject";
+		weapon.param.drillMat.color = Color.clear;
+		weapon.param.drill.SetActive(false);
+		return weapon;
 	}
 
 	public bool UpdateDrillWeapon() {

@@ -12,21 +12,21 @@ public class FireWeapon : MonoBehaviour {
 	private Transform _parent;
 
 	public static FireWeapon CreateFireWeapon(GameObject fireObj, Transform parent, GameObject obj){
-		FireWeapon _tempFireWeapon = obj.AddComponent<FireWeapon>();
-		_tempFireWeapon._fireObj = fireObj;
-		_tempFireWeapon._fires = new List<FireWeapon>();
-		_tempFireWeapon._parent = parent;
-		return _tempFireWeapon;
+		FireWeapon weapon = obj.AddComponent<FireWeapon>();
+		weapon._fireObj = fireObj;
+		weapon._fires = new List<FireWeapon>();
+		weapon._parent = parent;
+		return weapon;
 	}
 
 	public static FireWeapon createFire(GameObject fireObj, Vector3 position, Transform transform){
-		GameObject temp = Instantiate(fireObj, position, Quaternion.Euler(-90, 0, 0)) as GameObject;
-		temp.transform.parent = transform;
-		FireWeapon tempFire = temp.AddComponent<FireWeapon>();
-		tempFire._parent = transform;
+		GameObject fire = Instantiate(fireObj, position, Quaternion.Euler(-90, 0, 0)) as GameObject;
+		fire.transform.parent = transform;
+		FireWeapon marker = fire.AddComponent<FireWeapon>();
+		marker._parent = transform;
 		// Each fire destroys itself after 8 seconds; clearFires drops the destroyed entries.
-		Destroy(temp, 8);
-		return tempFire;
+		Destroy(fire, 8);
+		return marker;
 	}
 
 	public bool validate(Transform trans){

@@ -15,14 +15,14 @@ public class RagdollDrag : MonoBehaviour {
 	/// body is set per drag.
 	/// </summary>
 	public static RagdollDrag InitRagdoll() {
-		GameObject _temp = new GameObject("RagdollDrag");
-		RagdollDrag _tempRagdoll = _temp.AddComponent<RagdollDrag>();
-		_tempRagdoll.param = new RagdollParams();
-		_tempRagdoll.param.body = _temp.AddComponent<Rigidbody>();
-		_tempRagdoll.param.springJoint = _temp.AddComponent<SpringJoint>();
-		_tempRagdoll.param.body.isKinematic = true;
-		_tempRagdoll.param.cont = _temp;
-		return _tempRagdoll;
+		GameObject holder = new GameObject("RagdollDrag");
+		RagdollDrag dragger = holder.AddComponent<RagdollDrag>();
+		dragger.param = new RagdollParams();
+		dragger.param.body = holder.AddComponent<Rigidbody>();
+		dragger.param.springJoint = holder.AddComponent<SpringJoint>();
+		dragger.param.body.isKinematic = true;
+		dragger.param.cont = holder;
+		return dragger;
 	}
 
 	public float dragTime {

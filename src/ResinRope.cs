@@ -15,12 +15,12 @@ public class ResinRope : MonoBehaviour {
 	private LineRenderer ropeRender;
 
 	public static ResinRope InitResinRope(GameObject pivot, Dummy dummy){
-		GameObject temp = new GameObject("ResinRopes");
-		ResinRope tempResinRope = temp.AddComponent<ResinRope>();
-		tempResinRope.ropes = new List<ResinRope>();
-		tempResinRope.pivot = pivot;
-		tempResinRope.dummy = dummy;
-		return tempResinRope;
+		GameObject obj = new GameObject("ResinRopes");
+		ResinRope resinRope = obj.AddComponent<ResinRope>();
+		resinRope.ropes = new List<ResinRope>();
+		resinRope.pivot = pivot;
+		resinRope.dummy = dummy;
+		return resinRope;
 	}
 
 	/// <summary>
@@ -28,38 +28,38 @@ public class ResinRope : MonoBehaviour {
 	/// player drags, with a spring pulling the part toward it.
 	/// </summary>
 	public static ResinRope CreateResinRope(GameObject pivot, Dummy dummy, Transform parent, Color color, Vector3 pos, Transform container){
-		GameObject temp = Instantiate(pivot) as GameObject;
-		ResinRope tempRope = temp.AddComponent<ResinRope>();
+		GameObject obj = Instantiate(pivot) as GameObject;
+		ResinRope rope = obj.AddComponent<ResinRope>();
 
 		//ropesPivot
-		tempRope.pivotA = Instantiate(pivot) as GameObject;
-		tempRope.pivotA.name = "Pivot-A";
-		tempRope.pivotA.transform.position = pos;
-		tempRope.pivotA.transform.parent = parent;
+		rope.pivotA = Instantiate(pivot) as GameObject;
+		rope.pivotA.name = "Pivot-A";
+		rope.pivotA.transform.position = pos;
+		rope.pivotA.transform.parent = parent;
 		//dragPivot
-		tempRope.pivotB = temp;
-		tempRope.pivotB.name = "Pivot-B";
-		tempRope.pivotB.transform.position = pos;
-		tempRope.pivotB.transform.parent = container;
+		rope.pivotB = obj;
+		rope.pivotB.name = "Pivot-B";
+		rope.pivotB.transform.position = pos;
+		rope.pivotB.transform.parent = container;
 
 		//joint
-		tempRope.joint = temp.AddComponent<SpringJoint>();
-		tempRope.joint.spring = 30;
-		tempRope.joint.connectedBody = parent.gameObject.GetComponent<Rigidbody>();
+		rope.joint = obj.AddComponent<SpringJoint>();
+		rope.joint.spring = 30;
+		rope.joint.connectedBody = parent.gameObject.GetComponent<Rigidbody>();
 
 		//rope
-		tempRope.ropeRender = tempRope.pivotB.AddComponent<LineRenderer>();
-		tempRope.ropeRender.SetWidth(0.1f, 0.1f);
+		rope.ropeRender = rope.pivotB.AddComponent<LineRenderer>();
+		rope.ropeRender.SetWidth(0.1f, 0.1f);
 		// Both pivots and the line share one material instance, so the random colour applied
 		// afterwards tints all three.
-		Material mat = tempRope.pivotB.renderer.material;
-		tempRope.pivotA.renderer.material = mat;
-		tempRope.ropeRender.material = mat;
-		tempRope.pivotB.renderer.material.color = color;
+		Material mat = rope.pivotB.renderer.material;
+		rope.pivotA.renderer.material = mat;
+		rope.ropeRender.material = mat;
+		rope.pivotB.renderer.material.color = color;
 
-		tempRope.pivotB.GetComponent<Rigidbody>().isKinematic = true;
+		rope.pivotB.GetComponent<Rigidbody>().isKinematic = true;
 
-		return tempRope;
+		return rope;
 	}
 
 	public void destroyRope(){

@@ -53,51 +53,51 @@ public class Room : MonoBehaviour {
 		viewSizeTop = camera.ViewportToWorldPoint(viewSize);
 
 
-		RoomProperties _roomProperties = new RoomProperties();
-		_roomProperties.bottom.scale = new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
-		_roomProperties.top.scale =  new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
-		_roomProperties.back.scale =  new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
-		_roomProperties.front.scale  = new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
-		_roomProperties.left.scale  = new Vector3(worldSize.y, worldSize.y, 1);
-		_roomProperties.right.scale  = new Vector3(worldSize.y, worldSize.y, 1);
+		RoomProperties roomProperties = new RoomProperties();
+		roomProperties.bottom.scale = new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		roomProperties.top.scale =  new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		roomProperties.back.scale =  new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		roomProperties.front.scale  = new Vector3(worldSize.x - viewSizeTop.x, worldSize.y, 1);
+		roomProperties.left.scale  = new Vector3(worldSize.y, worldSize.y, 1);
+		roomProperties.right.scale  = new Vector3(worldSize.y, worldSize.y, 1);
 
-		_roomProperties.top.position = new Vector3(0, worldSize.y, 0);
-		_roomProperties.back.position = new Vector3(0, worldSize.y / 2.0f, worldSize.y / 2.0f);
-		_roomProperties.front.position = new Vector3(0, worldSize.y / 2.0f, -worldSize.y / 2.0f);
-		_roomProperties.left.position = new Vector3(-worldSize.x, worldSize.y / 2.0f, 0);
-		_roomProperties.right.position = new Vector3(worldSize.x, worldSize.y / 2.0f, 0);
+		roomProperties.top.position = new Vector3(0, worldSize.y, 0);
+		roomProperties.back.position = new Vector3(0, worldSize.y / 2.0f, worldSize.y / 2.0f);
+		roomProperties.front.position = new Vector3(0, worldSize.y / 2.0f, -worldSize.y / 2.0f);
+		roomProperties.left.position = new Vector3(-worldSize.x, worldSize.y / 2.0f, 0);
+		roomProperties.right.position = new Vector3(worldSize.x, worldSize.y / 2.0f, 0);
 		// The camera is shifted vertically by half the corner height difference and pulled back by
 		// half the room depth.
-		_roomProperties.camera.position =  new Vector3(0, (worldSize.y - viewSizeTop.y)/2, distance - worldSize.y / 2.0f);
+		roomProperties.camera.position =  new Vector3(0, (worldSize.y - viewSizeTop.y)/2, distance - worldSize.y / 2.0f);
 		// Tiling is the front wall size divided by the negated distance, so with the 2.25 default
 		// each axis is size / -2.25.
-		_roomProperties.textureScale =  new Vector2(_roomProperties.front.scale.x / distance, _roomProperties.front.scale.y / distance);
+		roomProperties.textureScale =  new Vector2(roomProperties.front.scale.x / distance, roomProperties.front.scale.y / distance);
 
-		return _roomProperties;
+		return roomProperties;
 	}
 	
 	private void UpdateRoomSize () {
 
-		RoomProperties _temp = getRoomSize();
+		RoomProperties roomSize = getRoomSize();
 
 		//scale
-		walls[0].localScale = _temp.bottom.scale;
-		walls[1].localScale = _temp.top.scale;
-		walls[2].localScale = _temp.left.scale;
-		walls[3].localScale = _temp.right.scale;
-		walls[4].localScale = _temp.back.scale;
-		walls[5].localScale = _temp.front.scale;
+		walls[0].localScale = roomSize.bottom.scale;
+		walls[1].localScale = roomSize.top.scale;
+		walls[2].localScale = roomSize.left.scale;
+		walls[3].localScale = roomSize.right.scale;
+		walls[4].localScale = roomSize.back.scale;
+		walls[5].localScale = roomSize.front.scale;
 		
 		//position
-		walls[0].localPosition = _temp.bottom.position;
-		walls[1].localPosition = _temp.top.position;
-		walls[2].localPosition = _temp.left.position;
-		walls[3].localPosition = _temp.right.position;
-		walls[4].localPosition = _temp.back.position;
-		walls[5].localPosition = _temp.front.position;
+		walls[0].localPosition = roomSize.bottom.position;
+		walls[1].localPosition = roomSize.top.position;
+		walls[2].localPosition = roomSize.left.position;
+		walls[3].localPosition = roomSize.right.position;
+		walls[4].localPosition = roomSize.back.position;
+		walls[5].localPosition = roomSize.front.position;
 		
 		//camera pos (top-bottom)
-		Camera.main.transform.localPosition = _temp.camera.position;
+		Camera.main.transform.localPosition = roomSize.camera.position;
 	}
 	
 	public void setTexture(Texture2D texture, bool stretch){

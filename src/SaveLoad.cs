@@ -27,19 +27,19 @@ public class SaveLoad : MonoBehaviour {
 	/// </summary>
 	public static bool soundEnabled(){
 		bool isEnabled = true;
-		int temp = PlayerPrefs.GetInt("sound");
-		if(temp == 0){
+		int sound = PlayerPrefs.GetInt("sound");
+		if(sound == 0){
 			isEnabled = false;
 		}
 		return isEnabled;
 	}
 
 	public static void saveSound(bool enabled){
-		int temp = 0;
+		int value = 0;
 		if(enabled){
-			temp = 1;
+			value = 1;
 		}
-		PlayerPrefs.SetInt("sound", temp);
+		PlayerPrefs.SetInt("sound", value);
 	}
 
 	public static int loadOutfit(){
@@ -67,11 +67,11 @@ public class SaveLoad : MonoBehaviour {
 		foreach(ShopItemsDB sidb in items){
 			str += sidb.name + "=";
 			foreach(ShopItems si in sidb.items){
-				string _temp = "0";
+				string bought = "0";
 				if(si.bought){
-					_temp = "1";
+					bought = "1";
 				}
-				str += si.id+"-"+_temp+",";
+				str += si.id+"-"+bought+",";
 			}
 			str = str.TrimEnd(',');
 			str += "|";
@@ -84,13 +84,13 @@ public class SaveLoad : MonoBehaviour {
 	}
 
 	public static ShopItemsDB[] loadShopItems(ShopItemsDB[] items){
-		string _temp = PlayerPrefs.GetString("shopItems");
+		string saved = PlayerPrefs.GetString("shopItems");
 		// With nothing saved, the defaults passed in are written and returned unchanged.
-		if(string.IsNullOrEmpty(_temp)){
+		if(string.IsNullOrEmpty(saved)){
 			saveShopItems(items);
-			_temp = PlayerPrefs.GetString("shopItems");
+			saved = PlayerPrefs.GetString("shopItems");
 		}else{
-			string[] buyItems = _temp.Split('|');
+			string[] buyItems = saved.Split('|');
 			foreach(string str in buyItems){
 				string name = str.Split('=')[0];
 				// Entries whose name matches no category are skipped; ids missing from the saved
