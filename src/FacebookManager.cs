@@ -40,11 +40,9 @@ public class FacebookManager : MonoBehaviour
 			return (FacebookManager)FindObjectOfType(typeof(FacebookManager));	
 		}
 
-		FacebookManager fbManager = null;
-
 		//Start the FB Manager
 		GameObject fbManagerObject = new GameObject("#_facebookManager");
-		fbManager = fbManagerObject.AddComponent<FacebookManager>();
+		FacebookManager fbManager = fbManagerObject.AddComponent<FacebookManager>();
 		fbManager._settings = settings;
 		fbManager._users = new Dictionary<string, Dalvera.Facebook.User>();
 		fbManager._permissions = new Dictionary<string, string>();
@@ -529,9 +527,7 @@ public class FacebookManager : MonoBehaviour
 	{
 		if (isLoggedIn && isInitialized) 
 		{
-			string url = link;
-
-			FB.Feed(string.Empty, url, title, caption, description, pictureURL, string.Empty, string.Empty, string.Empty, string.Empty, null, delegate(FBResult result) 
+			FB.Feed(string.Empty, link, title, caption, description, pictureURL, string.Empty, string.Empty, string.Empty, string.Empty, null, delegate(FBResult result) 
 			{
 				if (string.IsNullOrEmpty(result.Error)) 
 				{
@@ -707,7 +703,7 @@ public class FacebookManager : MonoBehaviour
 				}
 			}
 
-			return Dalvera.Facebook.User.sortUSersByScore(users);
+			return Dalvera.Facebook.User.sortUsersByScore(users);
 		}
 	}
 
@@ -767,8 +763,7 @@ public class FacebookManager : MonoBehaviour
 	{
 		// Returns null when the JSON root is not an object, so callers indexing the result would
 		// throw.
-		Dictionary<string, object> myData = MiniJSON.Json.Deserialize(data) as Dictionary<string, object>;
-		return myData;
+		return MiniJSON.Json.Deserialize(data) as Dictionary<string, object>;
 	}
 	
 	/// <summary>

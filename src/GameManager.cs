@@ -95,7 +95,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void createAd()
 	{
-		_ads = gameObject.AddComponent<Ads>() as Ads;
+		_ads = gameObject.AddComponent<Ads>();
 		// The int overload of Random.Range excludes the upper bound, so r is 0 or 1.
 		int r = Random.Range(0, 2);
 		if (_platform == Platform.MobileIOS)

@@ -45,10 +45,10 @@ namespace Dalvera.Facebook
 		{
 			Dictionary<string, object>  profile = dict["picture"] as Dictionary<string,object>;
 			Dictionary<string, object>  data = profile["data"] as Dictionary<string,object>;
-			string picTemp = data["url"].ToString();
+			string url = data["url"].ToString();
 			string tId = dict["id"].ToString();
 			
-			if (picTemp == picture)
+			if (url == picture)
 			{
 				tagId = tId;
 				return true;
@@ -85,7 +85,7 @@ namespace Dalvera.Facebook
 		}
 		
 		// Sort or order user array based on their score(descending)
-		public static User[] sortUSersByScore(List<User> userList)
+		public static User[] sortUsersByScore(List<User> userList)
 		{
 			User[] sortedUsers = new User[userList.Count];
 			
