@@ -33,7 +33,7 @@ public class GUISizer
 	/// Calls must pair with EndGUI, which restores the matrix saved here; the matrix is rebuilt
 	/// only when the screen size changes.
 	/// </summary>
-	public static void BeginGUI(float wid = 1024, float heig = 768)
+	public static void BeginGUI(float width = 1024, float height = 768)
 	{
 		curMat = GUI.matrix;
 
@@ -49,13 +49,13 @@ public class GUISizer
 
 			// The narrower axis sets the scale: a 2048 by 1536 screen has aspect 1.33, not below
 			// 1.33, so the scale is 1536 / 768 = 2.
-			if(aspect < wid/heig)
+			if(aspect < width/height)
 			{
-				scale = Screen.width / wid;
+				scale = Screen.width / width;
 			}
 			else
 			{
-				scale = Screen.height / heig;
+				scale = Screen.height / height;
 			}
 
 			m.SetTRS(offset, Quaternion.identity, Vector3.one * scale);

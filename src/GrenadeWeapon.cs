@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class GrenadeWeapon : MonoBehaviour 
 {
-	private Transform _obj;
+	private Transform _parent;
 	private GameObject _grenadeObj;
 	static float _distance = -1.2f;
 
@@ -19,11 +19,11 @@ public class GrenadeWeapon : MonoBehaviour
 	{
 		GrenadeWeapon grenade = obj.AddComponent<GrenadeWeapon>();
 		grenade._grenadeObj = grenadeObj;
-		grenade._obj = parent;
+		grenade._parent = parent;
 		return grenade;
 	}
 
-	public static GrenadeWeapon createGrenade(GameObject grenadeObj, Transform obj, Vector3 position)
+	public static GrenadeWeapon createGrenade(GameObject grenadeObj, Transform parent, Vector3 position)
 	{
 		// Spawns at the hit point's x and y but at the fixed depth _distance, with a random
 		// rotation on every axis.
@@ -34,7 +34,7 @@ public class GrenadeWeapon : MonoBehaviour
 		grenade.rigidbody.AddForce(position.x, position.y, Random.Range(_distance, 700));
 		// The countdown is started on the new grenade, so each throw runs its own timer and
 		// destroys only itself.
-		gw.startCountDown(obj);
+		gw.startCountDown(parent);
 
 		return gw;
 	}
@@ -49,42 +49,42 @@ public class GrenadeWeapon : MonoBehaviour
 			Ray ray = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
 			if (Physics.Raycast(ray, out hit, 1000))
 			{
-				createGrenade(_grenadeObj, _obj, hit.point);
+				createGrenade(_grenadeObj, _parent, hit.point);
 			}
 		}
 		// Always returns false, unlike updatePunchWeapon, which returns true on a hit.
 		return false;
 	}
 
-	private void startCountDown(Transform obj, float time = 3)
+	private void startCountDown(Transform parent, float time = 3)
 	{
 		particleSystem.Stop();
-		StartCoroutine(countDown(obj, time));
+		StartCoroutine(countDown(parent, time));
 	}
 	
 	/// <summary>
 	/// Waits the fuse time, explodes, then waits one particle lifetime so the effect finishes
 	/// before the object is removed.
 	/// </summary>
-	private IEnumerator countDown(Transform obj, float time)
+	private IEnumerator countDown(Transform parent, float time)
 	{
 		yield return new WaitForSeconds(time);
-		makeExplosion(obj);
+		makeExplosion(parent);
 		yield return new WaitForSeconds(particleSystem.startLifetime);
 		Destroy(this.gameObject);
 	}
 
-	private void makeExplosion(Transform obj)
+	private void makeExplosion(Transform parent)
 	{
 		particleSystem.Play();
 		// Hides the mesh while the particles play; the object itself lives until the coroutine
 		// destroys it.
 		this.renderer.enabled = false;
-		Dummy dummy = obj.GetComponent<Dummy>();
+		Dummy dummy = parent.GetComponent<Dummy>();
 		if (dummy)
 		{
 			dummy.makeDraggable();
-			foreach (Rigidbody limb in obj.GetComponentsInChildren<Rigidbody>())
+			foreach (Rigidbody limb in parent.GetComponentsInChildren<Rigidbody>())
 			{
 				limb.AddExplosionForce(1000,transform.position,10);
 			}
